@@ -33,9 +33,7 @@ public class LuaUIJoystick
     {
 		UIJoystick o = Funcs.GetObj(L, 1) as UIJoystick;
 		if (o == null) { LuaStatic.traceback(L, "nullobj call"); LuaDLL.lua_error( L ); return 1;}
-		// The default Vector3 is replaced straight away by the value read from index 2.
-		Vector3 v;v = new Vector3();
-		v = LuaStatic.ReadVector3FromLua(L, 2);
+		Vector3 v = LuaStatic.ReadVector3FromLua(L, 2);
 		o.LastJoyStickValue=v;
 		return 0;
 	} 
@@ -54,8 +52,7 @@ public class LuaUIJoystick
     {
 		UIJoystick o = Funcs.GetObj(L, 1) as UIJoystick;
 		if (o == null) { LuaStatic.traceback(L, "nullobj call"); LuaDLL.lua_error( L ); return 1;}
-		Vector3 v;v = new Vector3();
-		v = LuaStatic.ReadVector3FromLua(L, 2);
+		Vector3 v = LuaStatic.ReadVector3FromLua(L, 2);
 		o.JoyStickValue=v;
 		return 0;
 	} 
@@ -121,10 +118,9 @@ public class LuaUIJoystick
     {
 		UIJoystick o = Funcs.GetObj(L, 1) as UIJoystick;
 		if (o == null) { LuaStatic.traceback(L, "nullobj call"); LuaDLL.lua_error( L ); return 1;}
-		bool result = false;
 		// lua_toboolean follows Lua truthiness, so only nil and false give false. A missing
 		// argument also reads as false.
-		result = LuaDLL.lua_toboolean(L, 2);
+		bool result = LuaDLL.lua_toboolean(L, 2);
 		o.SwitchJoyStickMode(result);
 		return 0;
     }
@@ -143,8 +139,7 @@ public class LuaUIJoystick
     {
 		UIJoystick o = Funcs.GetObj(L, 1) as UIJoystick;
 		if (o == null) { LuaStatic.traceback(L, "nullobj call"); LuaDLL.lua_error( L ); return 1;}
-		bool result = false;
-		result = LuaDLL.lua_toboolean(L, 2);
+		bool result = LuaDLL.lua_toboolean(L, 2);
 		o.OnPress(result);
 		return 0;
     }
