@@ -181,14 +181,13 @@ public class LuaUIJoystick
         // Looks up the userdata pointer in the shared object table. A missing entry or a destroyed
         // object both report as nil, so scripts can test liveness without raising the nullobj
         // error.
-        IntPtr lua_obj = LuaDLL.lua_touserdata(L, 1);
-        UIJoystick obj = null;
-        object lua_obj2;
-        if (objs.TryGetValue(lua_obj.ToInt64(), out lua_obj2))
+        IntPtr udata = LuaDLL.lua_touserdata(L, 1);
+        object cached;
+        if (objs.TryGetValue(udata.ToInt64(), out cached))
         {
             // The comparison uses UnityEngine.Object equality, so a destroyed component compares
             // equal to null even though the entry is still present.
-            obj = (UIJoystick)lua_obj2;
+            UIJoystick obj = (UIJoystick)cached;
             LuaDLL.lua_pushboolean(L, obj == null);
         }
         else

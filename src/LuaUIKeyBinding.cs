@@ -79,14 +79,13 @@ public class LuaUIKeyBinding
     [MonoPInvokeCallback(typeof(LuaCSFunction))]
     public static int get_isnil(IntPtr L)
     {
-        IntPtr lua_obj = LuaDLL.lua_touserdata(L, 1);
-        UIKeyBinding obj = null;
-        object lua_obj2;
+        IntPtr udata = LuaDLL.lua_touserdata(L, 1);
+        object cached;
         // A pointer missing from the shared table, such as a non-userdata argument giving zero,
         // reports nil rather than raising an error.
-        if (objs.TryGetValue(lua_obj.ToInt64(), out lua_obj2))
+        if (objs.TryGetValue(udata.ToInt64(), out cached))
         {
-            obj = (UIKeyBinding)lua_obj2;
+            UIKeyBinding obj = (UIKeyBinding)cached;
             LuaDLL.lua_pushboolean(L, obj == null);
         }
         else
